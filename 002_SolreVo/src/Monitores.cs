@@ -1,0 +1,9 @@
+using System.Runtime.Serialization;
+
+namespace SolreVo
+{
+    [DataContract]
+    public class Monitores
+    {
+    }
+}
