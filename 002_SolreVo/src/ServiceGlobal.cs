@@ -12,7 +12,7 @@ namespace SolreVo
         [ServiceBehavior(
          InstanceContextMode = InstanceContextMode.PerSession
        , ConcurrencyMode = ConcurrencyMode.Multiple)]
-    public class ServiceGlobal : IService
+    public partial class ServiceGlobal : IService, IServiceUpdate
     {
         public static Dictionary<int,CadClienteContrato> listaClienteContrato = new Dictionary<int,CadClienteContrato>();
         public static List<string> listaErroServiceRemoto = new List<string>();
