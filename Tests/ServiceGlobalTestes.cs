@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Mono.Data.Sqlite;
 using SolreVo;
 using Xunit;
 
@@ -82,7 +83,11 @@ namespace Back.Tests
                 dispositivo.servico.StartUser(1, novo.id, Servidor.email, "1", true);
                 string arquivo = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Cliente", "cliente_teste", novo.id.ToString(), "Dados", "dados.db");
                 Assert.Equal(arquivo, Dispositivo(novo.id).databaseEvento);
-                Assert.True(File.Exists(arquivo));
+                using (SqliteConnection conexao = new SqliteConnection("Data Source=" + arquivo + ";Enlist=N"))
+                {
+                    conexao.Open();
+                    Assert.Equal(0L, new SqliteCommand("SELECT COUNT(*) FROM evento", conexao).ExecuteScalar());
+                }
                 Assert.True(Dispositivo(novo.id).statusServiceGlobal);
             }
         }

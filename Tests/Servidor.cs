@@ -5,7 +5,6 @@ using System.Configuration;
 using System.IO;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
-using System.Transactions;
 using MySqlConnector;
 using SolreVo;
 
@@ -32,9 +31,6 @@ namespace Back.Tests
         /// </summary>
         public void RecarregaDados()
         {
-            // Mono's WCF leaves an ambient transaction on a thread that opens a host or a channel,
-            // and the tests' own database calls run on such a thread.
-            Transaction.Current = null;
             using (MySqlConnection conexao = new MySqlConnection(ConfigurationManager.ConnectionStrings["ConexaoBanco"].ConnectionString))
             {
                 conexao.Open();
@@ -48,7 +44,6 @@ namespace Back.Tests
         /// </summary>
         public void Recarrega()
         {
-            Transaction.Current = null;
             serviceGlobal.preencheListaClienteServer();
             serviceGlobal.preencheListaUsuarioManager();
             serviceGlobal.preencheListaUsuarioServer();

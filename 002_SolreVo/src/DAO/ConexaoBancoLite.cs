@@ -69,7 +69,8 @@ namespace SolreVo.DAO
 
         private SqliteConnection Abre()
         {
-            SqliteConnection conexao = new SqliteConnection("Data Source=" + caminho);
+            // Enlist=N: Mono's WCF leaves an ambient transaction on its threads, which this must not join.
+            SqliteConnection conexao = new SqliteConnection("Data Source=" + caminho + ";Enlist=N");
             conexao.Open();
             return conexao;
         }
