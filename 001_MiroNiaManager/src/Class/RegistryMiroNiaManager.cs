@@ -18,13 +18,8 @@ namespace MiroNiaManager.Class
                         Registry.CurrentUser.CreateSubKey(@"SOFTWARE\MiviTro Tecnology\MiroNiaManager");
                     }
                 }
-                using (RegistryKey rkManagerAccount = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\MiviTro Tecnology\MiroNiaManager\Account", writable: true))
+                using (RegistryKey rkManagerAccount = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\MiviTro Tecnology\MiroNiaManager\Account"))
                 {
-                    if (rkManagerAccount == null)
-                    {
-                        Registry.CurrentUser.CreateSubKey(@"SOFTWARE\MiviTro Tecnology\MiroNiaManager\Account");
-                    }
-
                     if (rkManagerAccount != null)
                     {
                         object cliente_assinatura = rkManagerAccount.GetValue("cliente_assinatura");
@@ -50,13 +45,8 @@ namespace MiroNiaManager.Class
                         rkManagerAccount.Close();
                     }
                 }
-                using (RegistryKey rkManagerConfigura = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\MiviTro Tecnology\MiroNiaManager\Configura", writable: true))
+                using (RegistryKey rkManagerConfigura = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\MiviTro Tecnology\MiroNiaManager\Configura"))
                 {
-                    if (rkManagerConfigura == null)
-                    {
-                        Registry.CurrentUser.CreateSubKey(@"SOFTWARE\MiviTro Tecnology\MiroNiaManager\Configura");
-                    }
-
                     if (rkManagerConfigura != null)
                     {
                         object whidth = rkManagerConfigura.GetValue("whidth");
@@ -95,6 +85,7 @@ namespace MiroNiaManager.Class
                         rkManagerConfigura.Close();
                     }
                 }
+                registrarRegedit(name, path);
             }
             catch (System.Exception ex)
             {
@@ -302,7 +293,7 @@ namespace MiroNiaManager.Class
                                 if (!String.IsNullOrEmpty(dadosManager.cliente_senha))
                                     manangerAccount.SetValue("cliente_senha", dadosManager.cliente_senha, RegistryValueKind.String);
                                 if (dadosManager.cliente_id > 0)
-                                    manangerAccount.SetValue("cliente_id", dadosManager.cliente_id, RegistryValueKind.String);
+                                    manangerAccount.SetValue("cliente_id", dadosManager.cliente_id.ToString(), RegistryValueKind.String);
                                 if (!String.IsNullOrEmpty(dadosManager.usuario_nome))
                                     manangerAccount.SetValue("usuario_nome", dadosManager.usuario_nome, RegistryValueKind.String);
                                 if (!String.IsNullOrEmpty(dadosManager.usurario_senha))
@@ -324,15 +315,15 @@ namespace MiroNiaManager.Class
                         {
                             //size
                             if (dadosManager.whidth > 0)
-                                rkManagerConfigura.SetValue("whidth", dadosManager.whidth, RegistryValueKind.String);
+                                rkManagerConfigura.SetValue("whidth", dadosManager.whidth.ToString(), RegistryValueKind.String);
                             if (dadosManager.height > 0)
-                                rkManagerConfigura.SetValue("height", dadosManager.height, RegistryValueKind.String);
-                            rkManagerConfigura.SetValue("locationX", dadosManager.locationX, RegistryValueKind.String);
-                            rkManagerConfigura.SetValue("locationY", dadosManager.locationY, RegistryValueKind.String);
+                                rkManagerConfigura.SetValue("height", dadosManager.height.ToString(), RegistryValueKind.String);
+                            rkManagerConfigura.SetValue("locationX", dadosManager.locationX.ToString(), RegistryValueKind.String);
+                            rkManagerConfigura.SetValue("locationY", dadosManager.locationY.ToString(), RegistryValueKind.String);
                             if (dadosManager.classificargrid >= 0)
-                                rkManagerConfigura.SetValue("classificargrid", dadosManager.classificargrid, RegistryValueKind.String);
+                                rkManagerConfigura.SetValue("classificargrid", dadosManager.classificargrid.ToString(), RegistryValueKind.String);
                             if (dadosManager.classificargrupo >= 0)
-                                rkManagerConfigura.SetValue("classificargrupo", dadosManager.classificargrupo, RegistryValueKind.String);
+                                rkManagerConfigura.SetValue("classificargrupo", dadosManager.classificargrupo.ToString(), RegistryValueKind.String);
 
                             rkManagerConfigura.SetValue("versao", dadosManager.versao, RegistryValueKind.String);
                      
@@ -387,7 +378,7 @@ namespace MiroNiaManager.Class
                             }
 
                             if (dadosManagerComputador.id > 0)
-                                manangerAccount.SetValue("id", dadosManagerComputador.id, RegistryValueKind.String);
+                                manangerAccount.SetValue("id", dadosManagerComputador.id.ToString(), RegistryValueKind.String);
                             if (!String.IsNullOrEmpty(dadosManagerComputador.assinatura))
                                 manangerAccount.SetValue("assinatura", dadosManagerComputador.assinatura, RegistryValueKind.String);
                             if (!String.IsNullOrEmpty(dadosManagerComputador.descricao))
