@@ -80,10 +80,10 @@ namespace Back.Tests
         /// <summary>
         /// The arguments of the next callback of that name, passing over the others.
         /// </summary>
-        public object[] Espera(string nome)
+        public object[] Espera(string nome, int milissegundos = 10000)
         {
             object[] chamada;
-            while (chamadas.TryTake(out chamada, 10000))
+            while (chamadas.TryTake(out chamada, milissegundos))
             {
                 if (nome.Equals(chamada[0]))
                     return chamada;
@@ -95,7 +95,7 @@ namespace Back.Tests
         {
             try
             {
-                Espera(nome);
+                Espera(nome, 2000);
                 return true;
             }
             catch (TimeoutException)
