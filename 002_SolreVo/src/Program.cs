@@ -40,14 +40,15 @@ namespace SolreVo
             return serviceHost;
         }
 
-        internal static void Verifica(object serviceGlobal)
+        internal static void Verifica(object estado)
         {
+            ServiceGlobal serviceGlobal = (ServiceGlobal)estado;
             foreach (int idcadcliente in ServiceGlobal.listaClienteContrato.Keys.ToList())
             {
-                ((ServiceGlobal)serviceGlobal).CheckUserStatusUsuario(idcadcliente);
-                ((ServiceGlobal)serviceGlobal).CheckSizeDBTH(idcadcliente);
+                serviceGlobal.CheckUserStatusUsuario(idcadcliente);
+                serviceGlobal.CheckSizeDBTH(idcadcliente);
             }
-            ((ServiceGlobal)serviceGlobal).ClearListaLogErros(null, true);
+            serviceGlobal.ClearListaLogErros(null, true);
         }
 
         /// <summary>
