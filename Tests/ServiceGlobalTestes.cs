@@ -144,11 +144,16 @@ namespace Back.Tests
         }
 
         [Fact]
-        public void InserUpdatetUsuarioManager_insere_e_depois_atualiza_o_gerente()
+        public void InserUpdatetUsuarioManager_insere_e_depois_atualiza_o_gerente_so_depois_do_login()
         {
             using (Cliente gerente = new Cliente(servidor))
             {
                 CadUsuarioManager novo = new CadUsuarioManager { nome = "auxiliar", senha = "s1", idcliente = 1, email_cliente = Servidor.email, senha_cliente = Servidor.senha, habilitado = true };
+                gerente.servico.InserUpdatetUsuarioManager(1, 1, novo);
+                Assert.False(gerente.Recebeu("ReturnInserUpdatetUsuarioManager"));
+                Assert.Null(gerente.servico.ValidaLoginUserManager("auxiliar", "s1", Servidor.email, Servidor.senha));
+
+                gerente.servico.ValidaLoginUserManager("gerente", "senhaGerente", Servidor.email, Servidor.senha);
                 gerente.servico.InserUpdatetUsuarioManager(1, 1, novo);
                 CadUsuarioManager inserido = (CadUsuarioManager)gerente.Espera("ReturnInserUpdatetUsuarioManager")[1];
                 Assert.True(inserido.id > 1);
@@ -156,6 +161,7 @@ namespace Back.Tests
 
                 inserido.senha = "s2";
                 inserido.acesso_configuracao = true;
+                gerente.servico.ValidaLoginUserManager("gerente", "senhaGerente", Servidor.email, Servidor.senha);
                 gerente.servico.InserUpdatetUsuarioManager(1, 1, inserido);
                 Assert.Equal("s2", ((CadUsuarioManager)gerente.Espera("ReturnInserUpdatetUsuarioManager")[1]).senha);
                 Assert.True(ServiceGlobal.listaClienteContrato[1].listaUsuarioManagerDic[inserido.id].acesso_configuracao);
@@ -186,6 +192,8 @@ namespace Back.Tests
                     new CadUsuarioServer { id = 2, idcliente = 1, id_cadmanager_restrito = 1 },
                     new CadUsuarioServer { id = 99, idcliente = 1, id_cadmanager_restrito = 1 }
                 };
+                Assert.Empty(gerente.servico.UpdateCadUsuarioIdRestrito(1, "gerente", 1, dispositivos));
+                gerente.servico.ValidaLoginUserManager("gerente", "senhaGerente", Servidor.email, Servidor.senha);
                 Assert.Equal(new[] { 2 }, gerente.servico.UpdateCadUsuarioIdRestrito(1, "gerente", 1, dispositivos));
                 servidor.Recarrega();
                 Assert.Equal(1, Dispositivo(2).id_cadmanager_restrito);

@@ -21,6 +21,7 @@ namespace SolreVo
         public static List<string> listaErrosConexaoSqlLite = new List<string>();
         private string versaoOne = "0";
         private int versaoManager = 1110;
+        private CadUsuarioManager usuarioManagerSessao;
 
 
         void IService.StartUser(int idcadcliente, int idcadusuario, string assinatura,  string versao, bool registroGlobalRegedit)
@@ -144,6 +145,8 @@ namespace SolreVo
                 Console.WriteLine("ServiceGlobal ValidaLoginUserManager Error: " + e.StackTrace);
                 ServiceGlobal.listaErrosServiceGlobal.Add("ServiceGlobal ValidaLoginUserManager Error: " + e.StackTrace);
             }
+            if (cadUsuarioManager != null)
+                usuarioManagerSessao = cadUsuarioManager;
             return cadUsuarioManager;
         }
 
@@ -201,7 +204,7 @@ namespace SolreVo
                 if (listaClienteContrato.ContainsKey(idcadcliente))
                 {
                     CadClienteContrato cadClienteContratoSelect = listaClienteContrato[idcadcliente];
-                    if (cadClienteContratoSelect != null)
+                    if (cadClienteContratoSelect != null && ManagerDaSessao(idcadcliente, idcadUserManager))
                     {
                         ConexaoBanco conexaoBanco = new ConexaoBanco();
                         bool conectado = conexaoBanco.conecta(cadClienteContratoSelect.database);
@@ -299,7 +302,7 @@ namespace SolreVo
                     if (cadClienteContratoSelect != null && cadClienteContratoSelect.listaUsuarioManagerDic.ContainsKey(idcadUserManager))
                     {
                         CadUsuarioManager cadUsuarioManagerSelect = cadClienteContratoSelect.listaUsuarioManagerDic[idcadUserManager];
-                        if (cadUsuarioManagerSelect != null && cadUsuarioManagerSelect.id == idcadUserManager && cadUsuarioManagerSelect.idcliente == idcadcliente)
+                        if (cadUsuarioManagerSelect != null && cadUsuarioManagerSelect.id == idcadUserManager && cadUsuarioManagerSelect.idcliente == idcadcliente && ManagerDaSessao(idcadcliente, idcadUserManager))
                         {
                             ConexaoBanco conexaoBanco = new ConexaoBanco();
                             bool conectado = conexaoBanco.conecta(cadClienteContratoSelect.database);
@@ -1119,6 +1122,14 @@ namespace SolreVo
                 Console.WriteLine("ServiceGlobal - AddUserInList: " + e.Message);
                 ServiceGlobal.listaErrosServiceGlobal.Add("ServiceGlobal AddUserInList Error: " + e.Message + " trace: " + e.StackTrace);
             }
+        }
+
+        /// <summary>
+        /// Whether this session logged in (ValidaLoginUserManager) as that manager of that client.
+        /// </summary>
+        private bool ManagerDaSessao(int idcadcliente, int idcadUserManager)
+        {
+            return usuarioManagerSessao != null && usuarioManagerSessao.id == idcadUserManager && usuarioManagerSessao.idcliente == idcadcliente;
         }
 
         public void SetNumeroVersao(string versaoOneAux)
