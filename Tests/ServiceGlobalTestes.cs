@@ -133,13 +133,15 @@ namespace Back.Tests
         }
 
         [Fact]
-        public void GetListaUsuarioManager_manda_os_gerentes_do_cliente()
+        public void GetListaUsuarioManager_manda_os_gerentes_do_cliente_sem_as_senhas()
         {
             using (Cliente gerente = new Cliente(servidor))
             {
                 gerente.servico.GetListaUsuarioManager(1, 1);
                 List<CadUsuarioManager> lista = (List<CadUsuarioManager>)gerente.Espera("ReturnGetListaUsuarioManager")[1];
-                Assert.Equal("senhaGerente", lista.Single().senha);
+                Assert.Equal("gerente", lista.Single().nome);
+                Assert.Null(lista.Single().senha);
+                Assert.Null(lista.Single().senha_cliente);
             }
         }
 
@@ -157,15 +159,19 @@ namespace Back.Tests
                 gerente.servico.InserUpdatetUsuarioManager(1, 1, novo);
                 CadUsuarioManager inserido = (CadUsuarioManager)gerente.Espera("ReturnInserUpdatetUsuarioManager")[1];
                 Assert.True(inserido.id > 1);
-                Assert.NotNull(gerente.servico.ValidaLoginUserManager("auxiliar", "s1", Servidor.email, Servidor.senha));
+                Assert.Null(inserido.senha);
 
                 inserido.senha = "s2";
-                inserido.acesso_configuracao = true;
-                gerente.servico.ValidaLoginUserManager("gerente", "senhaGerente", Servidor.email, Servidor.senha);
                 gerente.servico.InserUpdatetUsuarioManager(1, 1, inserido);
-                Assert.Equal("s2", ((CadUsuarioManager)gerente.Espera("ReturnInserUpdatetUsuarioManager")[1]).senha);
+                gerente.Espera("ReturnInserUpdatetUsuarioManager");
+                // As GetListaUsuarioManager sends it: no password, which stays as it is.
+                inserido.senha = null;
+                inserido.acesso_configuracao = true;
+                gerente.servico.InserUpdatetUsuarioManager(1, 1, inserido);
+                gerente.Espera("ReturnInserUpdatetUsuarioManager");
                 Assert.True(ServiceGlobal.listaClienteContrato[1].listaUsuarioManagerDic[inserido.id].acesso_configuracao);
                 Assert.Null(gerente.servico.ValidaLoginUserManager("auxiliar", "s1", Servidor.email, Servidor.senha));
+                Assert.NotNull(gerente.servico.ValidaLoginUserManager("auxiliar", "s2", Servidor.email, Servidor.senha));
             }
         }
 

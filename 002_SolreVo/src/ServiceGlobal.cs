@@ -356,6 +356,8 @@ namespace SolreVo
                 }
                 if (cadUsuarioManagerInsertUpdate != null && cadUsuarioManagerInsertUpdate.id > 0)
                 {
+                    cadUsuarioManagerInsertUpdate.senha = null;
+                    cadUsuarioManagerInsertUpdate.senha_cliente = null;
                     cadUsuarioManagerInsertUpdate.callbackGlobal = null;
                     cadUsuarioManagerInsertUpdate.CallbackGlobalManager = null;
                     cadUsuarioManagerInsertUpdate.CallbackRemoto = null;
@@ -391,10 +393,10 @@ namespace SolreVo
                                     usuario = new CadUsuarioManager();
                                     usuario.id = item.Value.id;
                                     usuario.nome = item.Value.nome;
-                                    usuario.senha = item.Value.senha;
+                                    usuario.senha = null;
                                     usuario.idcliente = item.Value.idcliente;
                                     usuario.email_cliente = item.Value.email_cliente;
-                                    usuario.senha_cliente = item.Value.senha_cliente;
+                                    usuario.senha_cliente = null;
                                     usuario.tipo_adm = item.Value.tipo_adm;
                                     usuario.habilitado = item.Value.habilitado;
                                     usuario.acesso_configuracao = item.Value.acesso_configuracao;

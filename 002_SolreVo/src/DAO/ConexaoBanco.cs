@@ -118,7 +118,8 @@ namespace SolreVo.DAO
         }
 
         /// <summary>
-        /// Inserts a manager whose id is 0, else updates its password, access and state; returns it as stored.
+        /// Inserts a manager whose id is 0, else updates its password (kept where none is sent), access
+        /// and state; returns it as stored.
         /// </summary>
         public CadUsuarioManager InsertUpdateCadUsuarioManager(CadUsuarioManager cadUsuarioManager)
         {
@@ -127,7 +128,7 @@ namespace SolreVo.DAO
                 long id = cadUsuarioManager.id;
                 string sql = id == 0
                     ? "INSERT INTO cad_usuario_manager (idcliente, nome, senha, email_cliente, senha_cliente, habilitado, tipo_adm, acesso_configuracao) VALUES (@idcliente, @nome, @senha, @email, @senhacliente, @habilitado, @tipo_adm, @acesso)"
-                    : "UPDATE cad_usuario_manager SET senha = @senha, habilitado = @habilitado, tipo_adm = @tipo_adm, acesso_configuracao = @acesso WHERE id = @id";
+                    : "UPDATE cad_usuario_manager SET senha = COALESCE(@senha, senha), habilitado = @habilitado, tipo_adm = @tipo_adm, acesso_configuracao = @acesso WHERE id = @id";
                 using (MySqlCommand comando = Comando(sql, "@id", id, "@idcliente", cadUsuarioManager.idcliente, "@nome", cadUsuarioManager.nome, "@senha", cadUsuarioManager.senha,
                     "@email", cadUsuarioManager.email_cliente, "@senhacliente", cadUsuarioManager.senha_cliente, "@habilitado", cadUsuarioManager.habilitado,
                     "@tipo_adm", cadUsuarioManager.tipo_adm, "@acesso", cadUsuarioManager.acesso_configuracao))
