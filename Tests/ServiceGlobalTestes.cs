@@ -36,8 +36,12 @@ namespace Back.Tests
         public void InsertUsuario_registra_o_dispositivo_so_com_a_senha_do_cliente()
         {
             using (Cliente dispositivo = new Cliente(servidor))
+            using (IEnumerator<KeyValuePair<int, CadUsuarioLista>> percurso = ServiceGlobal.listaClienteContrato[1].listaUsuariosDic.GetEnumerator())
             {
+                // Another session's call goes through the devices while this one inserts.
+                Assert.True(percurso.MoveNext());
                 CadUsuarioServer novo = dispositivo.servico.InsertUsuario(Servidor.email, Servidor.senha, "Caixa 3", "caixa3");
+                percurso.MoveNext();
                 Assert.Equal("caixa3", novo.nome);
                 Assert.Equal(Servidor.email, Dispositivo(novo.id).assinatura);
                 Assert.Null(dispositivo.servico.InsertUsuario(Servidor.email, "errada", "Caixa 4", "caixa4"));

@@ -1,11 +1,11 @@
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Runtime.Serialization;
 
 namespace SolreVo
 {
     /// <summary>
-    /// A client contract of see_assinatura; the two dictionaries are the server's memory and stay
-    /// out of the wire form.
+    /// A client contract of see_assinatura; the two dictionaries are the server's memory, shared by
+    /// every session, and stay out of the wire form.
     /// </summary>
     [DataContract]
     public class CadClienteContrato
@@ -19,7 +19,7 @@ namespace SolreVo
         [DataMember]
         public string database { get; set; }
 
-        public Dictionary<int, CadUsuarioLista> listaUsuariosDic { get; set; }
-        public Dictionary<int, CadUsuarioManager> listaUsuarioManagerDic { get; set; }
+        public ConcurrentDictionary<int, CadUsuarioLista> listaUsuariosDic { get; set; }
+        public ConcurrentDictionary<int, CadUsuarioManager> listaUsuarioManagerDic { get; set; }
     }
 }

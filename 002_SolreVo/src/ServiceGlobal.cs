@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
@@ -328,7 +329,7 @@ namespace SolreVo
                                             usuarionew.acesso_configuracao = cadUsuarioManagerInsertUpdate.acesso_configuracao;
                                             usuarionew.data_cadastro = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss");
                                             usuarionew.database = cadClienteContratoSelect.database;
-                                            cadClienteContratoSelect.listaUsuarioManagerDic.Add(cadUsuarioManagerInsertUpdate.id, usuarionew);
+                                            cadClienteContratoSelect.listaUsuarioManagerDic.TryAdd(cadUsuarioManagerInsertUpdate.id, usuarionew);
                                         }
                                     }
                                     else
@@ -630,8 +631,8 @@ namespace SolreVo
                     {
                         foreach (CadClienteContrato cadclienteContrato in listaClientes)
                         {
-                            cadclienteContrato.listaUsuarioManagerDic = new Dictionary<int, CadUsuarioManager>();
-                            cadclienteContrato.listaUsuariosDic = new Dictionary<int, CadUsuarioLista>();
+                            cadclienteContrato.listaUsuarioManagerDic = new ConcurrentDictionary<int, CadUsuarioManager>();
+                            cadclienteContrato.listaUsuariosDic = new ConcurrentDictionary<int, CadUsuarioLista>();
                             listaClienteContrato.Add(cadclienteContrato.id, cadclienteContrato);
                         }
                     }
@@ -657,7 +658,7 @@ namespace SolreVo
                         CadClienteContrato cadclienteContrato = item.Value;
                         if (cadclienteContrato != null && !string.IsNullOrEmpty(cadclienteContrato.database))
                         {
-                            cadclienteContrato.listaUsuarioManagerDic = new Dictionary<int, CadUsuarioManager>();
+                            cadclienteContrato.listaUsuarioManagerDic = new ConcurrentDictionary<int, CadUsuarioManager>();
                             ConexaoBanco conexaoBanco = new ConexaoBanco();
                             bool conectado = conexaoBanco.conecta(cadclienteContrato.database);
                             if (conectado)
@@ -668,7 +669,7 @@ namespace SolreVo
                                     if (cadclienteContrato.id == ususarioInsert.idcliente)
                                     {
                                         ususarioInsert.database = cadclienteContrato.database;
-                                        cadclienteContrato.listaUsuarioManagerDic.Add(ususarioInsert.id, ususarioInsert);
+                                        cadclienteContrato.listaUsuarioManagerDic.TryAdd(ususarioInsert.id, ususarioInsert);
                                     }
                                 }
                                 if (conexaoBanco != null)
@@ -711,7 +712,7 @@ namespace SolreVo
                                             new ConexaoBancoLite(usuarioInsert.databaseEvento, true);
                                         }
                                         catch { }
-                                        cadclienteContrato.listaUsuariosDic.Add(usuarioInsert.id, usuarioInsert);
+                                        cadclienteContrato.listaUsuariosDic.TryAdd(usuarioInsert.id, usuarioInsert);
                                     }
                                 }
                                 if (conexaoBanco != null)
@@ -1114,7 +1115,7 @@ namespace SolreVo
                         if (!cadClienteContratoSelect.listaUsuariosDic.ContainsKey(cadUsuarioNovo.id))
                         {
                             cadUsuarioNovo.database = cadClienteContratoSelect.database;
-                            cadClienteContratoSelect.listaUsuariosDic.Add(cadUsuarioNovo.id, cadUsuarioNovo);
+                            cadClienteContratoSelect.listaUsuariosDic.TryAdd(cadUsuarioNovo.id, cadUsuarioNovo);
                         }
                     }
                 }
