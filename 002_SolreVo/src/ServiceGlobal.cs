@@ -1158,7 +1158,7 @@ namespace SolreVo
                                     if (cadUsuarioListaSelect.idcliente == idcadcliente && !string.IsNullOrEmpty(cadUsuarioListaSelect.databaseEvento))
                                     {
                                         FileInfo fileInfo = new FileInfo(cadUsuarioListaSelect.databaseEvento);
-                                        cadUsuarioListaSelect.tamanhoDiscoPlaybackNuvem = fileInfo.Length;
+                                        cadUsuarioListaSelect.tamanhoDiscoPlaybackNuvem = fileInfo.Exists ? fileInfo.Length : 0;
                                         if (fileInfo.Exists)
                                         {
                                             long tamanhoDiscoPlayback = fileInfo.Length;
