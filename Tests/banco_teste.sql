@@ -1,6 +1,6 @@
 -- The tests' client database beside see_assinatura; run as the administrator from the checkout's
--- root, after 002_SolreVo/sql/see_assinatura.sql. The tests replace the rows of both databases.
+-- root, after SolreVo/sql/see_assinatura.sql. The tests replace the rows of both databases.
 CREATE DATABASE IF NOT EXISTS cliente_teste;
 GRANT ALL PRIVILEGES ON cliente_teste.* TO 'solrevo'@'localhost';
 USE cliente_teste;
-SOURCE 002_SolreVo/sql/cliente.sql;
+SOURCE SolreVo/sql/cliente.sql;
