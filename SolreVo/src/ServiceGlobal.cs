@@ -124,9 +124,9 @@ namespace SolreVo
                         CadClienteContrato cadClienteContratoSelect = listaClienteContrato[cadUsuarioManager.idcliente];
                         if (cadClienteContratoSelect != null && cadClienteContratoSelect.listaUsuarioManagerDic.ContainsKey(cadUsuarioManager.id))
                         {
-                            CadUsuarioManager cadUsuarioListaSelect = cadClienteContratoSelect.listaUsuarioManagerDic[cadUsuarioManager.id];
-                            if ((cadUsuarioListaSelect != null) && (cadUsuarioListaSelect.id == cadUsuarioManager.id) && cadUsuarioListaSelect.senha.Equals(cadUsuarioManager.senha)  
-                                && cadUsuarioListaSelect.idcliente == cadUsuarioManager.idcliente && cadUsuarioListaSelect.habilitado )
+                            CadUsuarioManager cadUsuarioManagerSelect = cadClienteContratoSelect.listaUsuarioManagerDic[cadUsuarioManager.id];
+                            if ((cadUsuarioManagerSelect != null) && (cadUsuarioManagerSelect.id == cadUsuarioManager.id) && cadUsuarioManagerSelect.senha.Equals(cadUsuarioManager.senha)  
+                                && cadUsuarioManagerSelect.idcliente == cadUsuarioManager.idcliente && cadUsuarioManagerSelect.habilitado )
                             {
                             }
                             else
@@ -211,16 +211,16 @@ namespace SolreVo
                         bool conectado = conexaoBanco.conecta(cadClienteContratoSelect.database);
                         if (conectado)
                         {
-                            foreach (CadUsuarioServer cadUsuaCheckUpdate in listaCadUsuario)
+                            foreach (CadUsuarioServer cadUsuarioUpdate in listaCadUsuario)
                             {
-                               CadUsuarioLista cadUsuarioListaSelect = cadClienteContratoSelect.listaUsuariosDic.FirstOrDefault(usuario => usuario.Value.id == cadUsuaCheckUpdate.id).Value;
-                                if (cadUsuarioListaSelect != null && cadUsuarioListaSelect.id == cadUsuaCheckUpdate.id && cadUsuarioListaSelect.idcliente == cadUsuaCheckUpdate.idcliente)
+                               CadUsuarioLista cadUsuarioListaSelect = cadClienteContratoSelect.listaUsuariosDic.FirstOrDefault(usuario => usuario.Value.id == cadUsuarioUpdate.id).Value;
+                                if (cadUsuarioListaSelect != null && cadUsuarioListaSelect.id == cadUsuarioUpdate.id && cadUsuarioListaSelect.idcliente == cadUsuarioUpdate.idcliente)
                                 {
-                                    bool sucesso =  conexaoBanco.updateCadUsuarioIdRestritoDb(nomeUserManager, cadUsuaCheckUpdate);
+                                    bool sucesso =  conexaoBanco.updateCadUsuarioIdRestritoDb(nomeUserManager, cadUsuarioUpdate);
                                     if (sucesso)
                                     {
-                                        cadUsuarioListaSelect.id_cadmanager_restrito = cadUsuaCheckUpdate.id_cadmanager_restrito;
-                                        listaIdsUpdateSucesso.Add(cadUsuaCheckUpdate.id);
+                                        cadUsuarioListaSelect.id_cadmanager_restrito = cadUsuarioUpdate.id_cadmanager_restrito;
+                                        listaIdsUpdateSucesso.Add(cadUsuarioUpdate.id);
                                     }
                                 }
                             }
@@ -335,9 +335,9 @@ namespace SolreVo
                                     else
                                     {
                                         //Mudancas somente para atualizar info de estouca do banco
-                                        foreach (KeyValuePair<int, CadUsuarioManager> itemUdl in cadClienteContratoSelect.listaUsuarioManagerDic)
+                                        foreach (KeyValuePair<int, CadUsuarioManager> item in cadClienteContratoSelect.listaUsuarioManagerDic)
                                         {
-                                            CadUsuarioManager usuarioSelect = itemUdl.Value;
+                                            CadUsuarioManager usuarioSelect = item.Value;
                                             if (usuarioSelect != null && usuarioSelect.id == cadUsuarioManagerInsertUpdate.id && usuarioSelect.idcliente == cadUsuarioManagerInsertUpdate.idcliente)
                                             {
                                                 usuarioSelect.senha = cadUsuarioManagerInsertUpdate.senha;
@@ -387,7 +387,7 @@ namespace SolreVo
                         if (cadUsuarioManagerSelect != null && cadUsuarioManagerSelect.id == idcadusuarioManager)
                         {
                             List<CadUsuarioManager> listaUsuarioManagerEnvio = new List<CadUsuarioManager>();
-                            CadUsuarioManager usuario = new CadUsuarioManager();
+                            CadUsuarioManager usuario;
                             foreach (KeyValuePair<int, CadUsuarioManager> item in cadClienteContratoSelect.listaUsuarioManagerDic)
                             {
                                 if(item.Value != null && item.Value.idcliente == idcadcliente){
@@ -436,30 +436,30 @@ namespace SolreVo
                     {
                         foreach (KeyValuePair<int, CadUsuarioLista> item in cadClienteContratoSelect.listaUsuariosDic)
                         {
-                            CadUsuarioLista cadUsuaCheckUpdate = item.Value;
-                            if( cadUsuaCheckUpdate.idcliente == idcadcliente){
+                            CadUsuarioLista cadUsuarioListaSelect = item.Value;
+                            if( cadUsuarioListaSelect.idcliente == idcadcliente){
                             cadUsuario = new CadUsuarioServer();
-                            cadUsuario.id = cadUsuaCheckUpdate.id;
-                            cadUsuario.assinatura = cadUsuaCheckUpdate.assinatura;
-                            cadUsuario.descricao = cadUsuaCheckUpdate.descricao;
-                            cadUsuario.nome = cadUsuaCheckUpdate.nome;
-                            cadUsuario.senha = cadUsuaCheckUpdate.senha;
-                            cadUsuario.datainstalacao = cadUsuaCheckUpdate.datainstalacao;
-                            cadUsuario.idcliente = cadUsuaCheckUpdate.idcliente;
-                            cadUsuario.emailcliente = cadUsuaCheckUpdate.emailcliente;
-                            cadUsuario.senhacliente = cadUsuaCheckUpdate.senhacliente;
-                            cadUsuario.id_cadmanager_restrito = cadUsuaCheckUpdate.id_cadmanager_restrito;
-                            cadUsuario.versao = cadUsuaCheckUpdate.versao;
-                            cadUsuario.listaMonitores = cadUsuaCheckUpdate.listaMonitores;
-                            cadUsuario.monitornumber = cadUsuaCheckUpdate.monitornumber;
-                            cadUsuario.boundScreenWidth = cadUsuaCheckUpdate.boundScreenWidth;
-                            cadUsuario.boundScreenHeight = cadUsuaCheckUpdate.boundScreenHeight;
-                            cadUsuario.statusServiceGlobal = cadUsuaCheckUpdate.statusServiceGlobal;
-                            cadUsuario.countPulsoServicoGlobal = cadUsuaCheckUpdate.countPulsoServicoGlobal;
-                            cadUsuario.statusRemoto = cadUsuaCheckUpdate.statusRemoto;
-                            cadUsuario.countPulsoRemoto = cadUsuaCheckUpdate.countPulsoRemoto;
-                            cadUsuario.statusRemotoRuning = cadUsuaCheckUpdate.statusRemotoRuning;
-                            cadUsuario.bancoevento_nuvem = cadUsuaCheckUpdate.bancoevento_nuvem;
+                            cadUsuario.id = cadUsuarioListaSelect.id;
+                            cadUsuario.assinatura = cadUsuarioListaSelect.assinatura;
+                            cadUsuario.descricao = cadUsuarioListaSelect.descricao;
+                            cadUsuario.nome = cadUsuarioListaSelect.nome;
+                            cadUsuario.senha = cadUsuarioListaSelect.senha;
+                            cadUsuario.datainstalacao = cadUsuarioListaSelect.datainstalacao;
+                            cadUsuario.idcliente = cadUsuarioListaSelect.idcliente;
+                            cadUsuario.emailcliente = cadUsuarioListaSelect.emailcliente;
+                            cadUsuario.senhacliente = cadUsuarioListaSelect.senhacliente;
+                            cadUsuario.id_cadmanager_restrito = cadUsuarioListaSelect.id_cadmanager_restrito;
+                            cadUsuario.versao = cadUsuarioListaSelect.versao;
+                            cadUsuario.listaMonitores = cadUsuarioListaSelect.listaMonitores;
+                            cadUsuario.monitornumber = cadUsuarioListaSelect.monitornumber;
+                            cadUsuario.boundScreenWidth = cadUsuarioListaSelect.boundScreenWidth;
+                            cadUsuario.boundScreenHeight = cadUsuarioListaSelect.boundScreenHeight;
+                            cadUsuario.statusServiceGlobal = cadUsuarioListaSelect.statusServiceGlobal;
+                            cadUsuario.countPulsoServicoGlobal = cadUsuarioListaSelect.countPulsoServicoGlobal;
+                            cadUsuario.statusRemoto = cadUsuarioListaSelect.statusRemoto;
+                            cadUsuario.countPulsoRemoto = cadUsuarioListaSelect.countPulsoRemoto;
+                            cadUsuario.statusRemotoRuning = cadUsuarioListaSelect.statusRemotoRuning;
+                            cadUsuario.bancoevento_nuvem = cadUsuarioListaSelect.bancoevento_nuvem;
                             listaCadUsuario.Add(cadUsuario);
                         }
                         }
@@ -553,11 +553,11 @@ namespace SolreVo
                 if( !versaoOne.Equals(versao) ){
                 string path = AppDomain.CurrentDomain.BaseDirectory + "Update/MiroNia";
                 DirectoryInfo di = new DirectoryInfo(path);
-                FileInfo[] TXTFiles = di.GetFiles();
-                FileInfo fileinfoPritory = null;
-                if (TXTFiles != null && TXTFiles.Count() > 0)
+                FileInfo[] updateFiles = di.GetFiles();
+                FileInfo fileInfoPriority = null;
+                if (updateFiles != null && updateFiles.Count() > 0)
                 {
-                    fileinfoPritory = TXTFiles.Last();
+                    fileInfoPriority = updateFiles.Last();
                 }
                 if (listaClienteContrato.ContainsKey(idcadcliente))
                 {
@@ -567,14 +567,14 @@ namespace SolreVo
                         CadUsuarioLista cadUsuarioListaSelect = cadClienteContratoSelect.listaUsuariosDic[idcadusuario];
                         if (cadUsuarioListaSelect != null && cadUsuarioListaSelect.id == idcadusuario && cadUsuarioListaSelect.callbackGlobal != null && cadUsuarioListaSelect.statusServiceGlobal)
                         {
-                            foreach (FileInfo fileInfo in TXTFiles)
+                            foreach (FileInfo fileInfo in updateFiles)
                             {
                                 if (fileInfo.Exists)
                                 {
-                                    bool prioryInstall = false;
-                                    if (fileinfoPritory != null && fileInfo.Equals(fileinfoPritory))
+                                    bool priorityInstall = false;
+                                    if (fileInfoPriority != null && fileInfo.Equals(fileInfoPriority))
                                     {
-                                        prioryInstall = true;
+                                        priorityInstall = true;
                                     }
 
                                     try
@@ -582,7 +582,7 @@ namespace SolreVo
                                         byte[] byteFile = UtilDiversos.ConvertFileToByte(fileInfo.Name, fileInfo.FullName);
                                         if (byteFile != null && byteFile.Length > 0)
                                         {
-                                            CadFileUpdate fileUpdad = new CadFileUpdate
+                                            CadFileUpdate fileUpdate = new CadFileUpdate
                                             {
                                                 filename = fileInfo.Name,
                                                 filelen = fileInfo.Length,
@@ -590,7 +590,7 @@ namespace SolreVo
                                             };
                                             if (cadUsuarioListaSelect.callbackGlobal != null && cadUsuarioListaSelect.callbackGlobal.State != CommunicationState.Faulted)
                                             {
-                                                cadUsuarioListaSelect.callbackGlobal.ReceiveCheckUpdateSistema(idcadusuario, fileUpdad, prioryInstall);
+                                                cadUsuarioListaSelect.callbackGlobal.ReceiveCheckUpdateSistema(idcadusuario, fileUpdate, priorityInstall);
                                             }
                                         }
                                     }
@@ -664,12 +664,12 @@ namespace SolreVo
                             if (conectado)
                             {
                                 List<CadUsuarioManager> listacadusuarioManager = conexaoBanco.GetListaUsuarioManager();
-                                foreach (CadUsuarioManager ususarioInsert in listacadusuarioManager)
+                                foreach (CadUsuarioManager usuarioInsert in listacadusuarioManager)
                                 {
-                                    if (cadclienteContrato.id == ususarioInsert.idcliente)
+                                    if (cadclienteContrato.id == usuarioInsert.idcliente)
                                     {
-                                        ususarioInsert.database = cadclienteContrato.database;
-                                        cadclienteContrato.listaUsuarioManagerDic.TryAdd(ususarioInsert.id, ususarioInsert);
+                                        usuarioInsert.database = cadclienteContrato.database;
+                                        cadclienteContrato.listaUsuarioManagerDic.TryAdd(usuarioInsert.id, usuarioInsert);
                                     }
                                 }
                                 if (conexaoBanco != null)
@@ -995,13 +995,13 @@ namespace SolreVo
             }
         }
 
-        public static void EnviaCadUsuarioUpdateParaManager(CadUsuarioLista cadusuarioUpdate, string statusServiceRemto)
+        public static void EnviaCadUsuarioUpdateParaManager(CadUsuarioLista cadusuarioUpdate, string statusService)
         {
             try
             {
                 if (cadusuarioUpdate.CallbackRemotoAtivo != null && cadusuarioUpdate.CallbackRemotoAtivo.State != CommunicationState.Faulted)
                 {
-                    cadusuarioUpdate.CallbackRemotoAtivo.ReceiveComandoRemoto(0,"server", cadusuarioUpdate.id, statusServiceRemto, null, null, 0, 0);
+                    cadusuarioUpdate.CallbackRemotoAtivo.ReceiveComandoRemoto(0,"server", cadusuarioUpdate.id, statusService, null, null, 0, 0);
                 }
             }
             catch (Exception e)
