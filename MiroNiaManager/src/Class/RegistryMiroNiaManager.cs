@@ -256,23 +256,23 @@ namespace MiroNiaManager.Class
                 if (dadosManager != null)
                 {
                     //Account
-                    using (RegistryKey manangerAccount = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\MiviTro Tecnology\MiroNiaManager\Account", writable: true))
+                    using (RegistryKey rkManagerAccount = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\MiviTro Tecnology\MiroNiaManager\Account", writable: true))
                     {
-                        if (manangerAccount == null)
+                        if (rkManagerAccount == null)
                         {
                             Registry.CurrentUser.CreateSubKey(@"SOFTWARE\MiviTro Tecnology\MiroNiaManager\Account");
                         }
 
-                        if (manangerAccount != null)
+                        if (rkManagerAccount != null)
                         {
                             if(clearCredenciais)
                             {
-                                manangerAccount.SetValue("cliente_assinatura", "", RegistryValueKind.String);
-                                manangerAccount.SetValue("cliente_senha", "", RegistryValueKind.String);
-                                manangerAccount.SetValue("cliente_id", "", RegistryValueKind.String);
-                                manangerAccount.SetValue("usuario_nome", "", RegistryValueKind.String);
-                                manangerAccount.SetValue("usurario_senha", "", RegistryValueKind.String);
-                                manangerAccount.Close();
+                                rkManagerAccount.SetValue("cliente_assinatura", "", RegistryValueKind.String);
+                                rkManagerAccount.SetValue("cliente_senha", "", RegistryValueKind.String);
+                                rkManagerAccount.SetValue("cliente_id", "", RegistryValueKind.String);
+                                rkManagerAccount.SetValue("usuario_nome", "", RegistryValueKind.String);
+                                rkManagerAccount.SetValue("usurario_senha", "", RegistryValueKind.String);
+                                rkManagerAccount.Close();
                             }
                             else
                             {
@@ -289,17 +289,17 @@ namespace MiroNiaManager.Class
                                 }
 
                                 if (!String.IsNullOrEmpty(dadosManager.cliente_assinatura))
-                                    manangerAccount.SetValue("cliente_assinatura", dadosManager.cliente_assinatura, RegistryValueKind.String);
+                                    rkManagerAccount.SetValue("cliente_assinatura", dadosManager.cliente_assinatura, RegistryValueKind.String);
                                 if (!String.IsNullOrEmpty(dadosManager.cliente_senha))
-                                    manangerAccount.SetValue("cliente_senha", dadosManager.cliente_senha, RegistryValueKind.String);
+                                    rkManagerAccount.SetValue("cliente_senha", dadosManager.cliente_senha, RegistryValueKind.String);
                                 if (dadosManager.cliente_id > 0)
-                                    manangerAccount.SetValue("cliente_id", dadosManager.cliente_id.ToString(), RegistryValueKind.String);
+                                    rkManagerAccount.SetValue("cliente_id", dadosManager.cliente_id.ToString(), RegistryValueKind.String);
                                 if (!String.IsNullOrEmpty(dadosManager.usuario_nome))
-                                    manangerAccount.SetValue("usuario_nome", dadosManager.usuario_nome, RegistryValueKind.String);
+                                    rkManagerAccount.SetValue("usuario_nome", dadosManager.usuario_nome, RegistryValueKind.String);
                                 if (!String.IsNullOrEmpty(dadosManager.usurario_senha))
-                                    manangerAccount.SetValue("usurario_senha", dadosManager.usurario_senha, RegistryValueKind.String);
+                                    rkManagerAccount.SetValue("usurario_senha", dadosManager.usurario_senha, RegistryValueKind.String);
                             }
-                            manangerAccount.Close();
+                            rkManagerAccount.Close();
                         }
                     }
 
@@ -342,30 +342,30 @@ namespace MiroNiaManager.Class
         /// </summary>
         public static bool SetDadosManagerRegisterCliente(DadosManagerComputador dadosManagerComputador, bool clearCredenciais, bool crypSenha)
         {
-            bool successo = false;
+            bool sucesso = false;
             try
             {
                 string senha = null;
                 if (dadosManagerComputador != null && dadosManagerComputador.id > 0 && !String.IsNullOrEmpty(dadosManagerComputador.assinatura) && !String.IsNullOrEmpty(dadosManagerComputador.descricao) && !String.IsNullOrEmpty(dadosManagerComputador.senha))
                 {
                     //Account
-                    RegistryKey manangerAccount = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\MiviTro Tecnology\MiroNiaManager\Client\" + dadosManagerComputador.id, writable: true);
-                    if (manangerAccount == null)
+                    RegistryKey rkManagerAccount = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\MiviTro Tecnology\MiroNiaManager\Client\" + dadosManagerComputador.id, writable: true);
+                    if (rkManagerAccount == null)
                     {
                         Registry.CurrentUser.CreateSubKey(@"SOFTWARE\MiviTro Tecnology\MiroNiaManager\Client\" + dadosManagerComputador.id);
                     }
 
-                    manangerAccount = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\MiviTro Tecnology\MiroNiaManager\Client\" + dadosManagerComputador.id, writable: true);
+                    rkManagerAccount = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\MiviTro Tecnology\MiroNiaManager\Client\" + dadosManagerComputador.id, writable: true);
 
-                    if (manangerAccount != null)
+                    if (rkManagerAccount != null)
                     {
                         if (clearCredenciais)
                         {
-                            manangerAccount.SetValue("id", "", RegistryValueKind.String);
-                            manangerAccount.SetValue("assinatura", "", RegistryValueKind.String);
-                            manangerAccount.SetValue("descricao", "", RegistryValueKind.String);
-                            manangerAccount.SetValue("senha", "", RegistryValueKind.String);
-                            manangerAccount.Close();
+                            rkManagerAccount.SetValue("id", "", RegistryValueKind.String);
+                            rkManagerAccount.SetValue("assinatura", "", RegistryValueKind.String);
+                            rkManagerAccount.SetValue("descricao", "", RegistryValueKind.String);
+                            rkManagerAccount.SetValue("senha", "", RegistryValueKind.String);
+                            rkManagerAccount.Close();
                         }
                         else
                         {
@@ -378,16 +378,16 @@ namespace MiroNiaManager.Class
                             }
 
                             if (dadosManagerComputador.id > 0)
-                                manangerAccount.SetValue("id", dadosManagerComputador.id.ToString(), RegistryValueKind.String);
+                                rkManagerAccount.SetValue("id", dadosManagerComputador.id.ToString(), RegistryValueKind.String);
                             if (!String.IsNullOrEmpty(dadosManagerComputador.assinatura))
-                                manangerAccount.SetValue("assinatura", dadosManagerComputador.assinatura, RegistryValueKind.String);
+                                rkManagerAccount.SetValue("assinatura", dadosManagerComputador.assinatura, RegistryValueKind.String);
                             if (!String.IsNullOrEmpty(dadosManagerComputador.descricao))
-                                manangerAccount.SetValue("descricao", dadosManagerComputador.descricao, RegistryValueKind.String);
+                                rkManagerAccount.SetValue("descricao", dadosManagerComputador.descricao, RegistryValueKind.String);
                             if (!String.IsNullOrEmpty(senha))
-                                manangerAccount.SetValue("senha", senha, RegistryValueKind.String);
-                            manangerAccount.Close();
+                                rkManagerAccount.SetValue("senha", senha, RegistryValueKind.String);
+                            rkManagerAccount.Close();
                         }
-                        successo = true;
+                        sucesso = true;
                     }
                 }
             }
@@ -395,7 +395,7 @@ namespace MiroNiaManager.Class
             {
                 MessageBox.Show("MiroNiaManager SetDadosManagerRegisterCliente SetDadosManagerRegister Erro - " + ex.StackTrace);
             }
-            return successo;
+            return sucesso;
         }
         public static DadosManagerComputador GetDadosManagerRegisterClient(int id, string assinatura)
         {
