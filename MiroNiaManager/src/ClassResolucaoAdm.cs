@@ -43,8 +43,8 @@ namespace MiroNiaManager
         public Image image { get; set; }
 
         /// <summary>
-        /// Byte form of the consolidated image, set apart from image; the shown code never keeps
-        /// the two in step, so each must be assigned on its own.
+        /// Byte form of the consolidated image, set apart from image; nothing keeps the two in
+        /// step, so each must be assigned on its own.
         /// </summary>
         public byte[] imageByte { get; set; }
 
