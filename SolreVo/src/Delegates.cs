@@ -15,7 +15,7 @@ namespace SolreVo
     /// </summary>
     public delegate void ReceivedGetEventoHorario(int idcadcliente, int idcadusuario, int idcadUserManager, int idEventoMatriz, DateTime dataConsulta, int pictureBoxWidth, int pictureBoxHeight);
 
-    public delegate void ReceivedGetEventoListaHorario(int idcadcliente, int idcadusuario, int idcadUserManager, DateTime dataConsulta, List<SolreVo.Class.CadEventoMatriz> listaEventoMatrizConsulta, bool controlPLay, int monitorNumeroConsulta, int pictureBoxWidth, int pictureBoxHeight);
+    public delegate void ReceivedGetEventoListaHorario(int idcadcliente, int idcadusuario, int idcadUserManager, DateTime dataConsulta, List<SolreVo.Class.CadEventoMatriz> listaEventoMatrizConsulta, bool controlPlay, int monitorNumeroConsulta, int pictureBoxWidth, int pictureBoxHeight);
 
     public delegate void ReceivedGetListEventoAssociadoDiaSemImg(int idcadusuario, int idcadUserManager, DateTime dataConsulta, int pictureBoxWidth, int pictureBoxHeight);
 
@@ -35,7 +35,7 @@ namespace SolreVo
     /// novaImagem tells the handler whether to send a new capture; selectMonitorIndex chooses which
     /// monitor.
     /// </summary>
-    public delegate void ReceivedPedidoRemotoAoVivo(int idcadcliente, int idcadUserDestino, int idcadUserManager, int widhtImage, int heightImage, int selectMonitorIndex, bool novaImagem);
+    public delegate void ReceivedPedidoRemotoAoVivo(int idcadcliente, int idcadUserDestino, int idcadUserManager, int widthImage, int heightImage, int selectMonitorIndex, bool novaImagem);
 
     public delegate void ReceivedPulso(int idcadusuario);
 
@@ -76,5 +76,5 @@ namespace SolreVo
     /// </summary>
     public delegate void ReceviedUpdateManager(CadFileUpdate cadFileUpdate, int ListFileCount, bool lastFileList);
 
-    public delegate void ReceviedValidaDadosCadCliente(CadClienteContrato cadCliene);
+    public delegate void ReceviedValidaDadosCadCliente(CadClienteContrato cadCliente);
 }
