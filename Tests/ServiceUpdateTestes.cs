@@ -11,8 +11,7 @@ namespace Back.Tests
 
         public ServiceUpdateTestes(Servidor servidor)
         {
-            servico = new ChannelFactory<IServiceUpdate>(new NetTcpBinding(SecurityMode.None), servidor.Endereco(typeof(IServiceUpdate))).CreateChannel();
-            ((ICommunicationObject)servico).Open();
+            servico = Servidor.Abre(() => new ChannelFactory<IServiceUpdate>(new NetTcpBinding(SecurityMode.None), servidor.Endereco(typeof(IServiceUpdate))).CreateChannel());
         }
 
         private void Envia(string nome, byte[] conteudo)

@@ -5,6 +5,7 @@ using System.Configuration;
 using System.IO;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
+using System.Threading.Tasks;
 using MySqlConnector;
 using SolreVo;
 
@@ -54,6 +55,27 @@ namespace Back.Tests
             return serviceHost.Description.Endpoints.Find(contrato).Address.Uri.ToString();
         }
 
+        /// <summary>
+        /// Creates a channel and opens it at once: Mono's channel connects when it is created, and its
+        /// server reads the connections one at a time. Mono's listener can miss a connection that comes
+        /// just as it starts to wait, and then takes it only when the next one comes; so a channel that
+        /// gets no answer in five seconds is dropped and made again, and its new connection wakes the
+        /// listener.
+        /// </summary>
+        public static T Abre<T>(Func<T> cria)
+        {
+            for (int tentativa = 1; ; tentativa++)
+            {
+                T canal = cria();
+                ICommunicationObject comunicacao = (ICommunicationObject)canal;
+                if (Task.Run(() => comunicacao.Open()).Wait(TimeSpan.FromSeconds(5)))
+                    return canal;
+                comunicacao.Abort();
+                if (tentativa == 3)
+                    throw new TimeoutException("Open " + typeof(T).Name);
+            }
+        }
+
         public void Dispose()
         {
             serviceHost.Close();
@@ -71,10 +93,7 @@ namespace Back.Tests
 
         public Cliente(Servidor servidor)
         {
-            servico = new DuplexChannelFactory<IService>(new InstanceContext(this), new NetTcpBinding(SecurityMode.None), servidor.Endereco(typeof(IService))).CreateChannel();
-            // Mono's channel connects when it is created, and its server reads the connections one
-            // at a time: open each channel at once, before the next one is created.
-            ((ICommunicationObject)servico).Open();
+            servico = Servidor.Abre(() => new DuplexChannelFactory<IService>(new InstanceContext(this), new NetTcpBinding(SecurityMode.None), servidor.Endereco(typeof(IService))).CreateChannel());
         }
 
         /// <summary>
